@@ -101,6 +101,7 @@ namespace KSoCompaBD
             // g_valueA and g_valueB, InicializaServer can rebuild the same endpoint after a
             // communication failure.
             com = new ServiceWrapper<ServiceReference.IKSoCompaWCF>(valueA, valueB).Channel;
+            ((ICommunicationObject)com).Faulted += OnChannelFaulted;
         }
 
         
