@@ -29,8 +29,9 @@ namespace KSoCompaWCF
         }
     }
 
-    // One instance per session: the login and the company belong to the session.
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // One instance per session: the login and the company belong to the session. Mono's WCF sends
+    // a FaultException's own message only with IncludeExceptionDetailInFaults.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KSoCompaService : IKSoCompaWCF
     {
         // Milliseconds each reply waits, so that a call can outlast the binding's sendTimeout.
