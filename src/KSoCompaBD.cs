@@ -78,9 +78,8 @@ namespace KSoCompaBD
             // been called, it rebuilds the channel from null values and logs in with null data.
             Set_Appserver(g_valueA, g_valueB);
             // A return value of 1 from ProgramLogin is treated as a failed login and turned into a
-            // COMException that carries the server's error text. A CommunicationException or
-            // TimeoutException during this login returns 0, so it does not throw here, and the
-            // caller's retry then runs on the new channel.
+            // COMException that carries the server's error text, or the text of the
+            // CommunicationException or TimeoutException that ended the login.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -396,17 +395,17 @@ namespace KSoCompaBD
             catch (CommunicationException ex)
             {
                 // A communication or timeout failure during login is reported through the return
-                // value 0 and p_txtError, not as an exception. p_data_out is set to the integer 0
-                // and not to an array, and InicializaServer depends on this path not throwing.
+                // value 1 of a failed login and p_txtError, not as an exception. p_data_out is set
+                // to the integer 0 and not to an array.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -66,6 +66,16 @@ public class KSoCompaTests : IClassFixture<ServerFixture>
 
         Assert.Equal(1, Login(Connect(), "", out user, out error));
         Assert.Equal("Usuario o clave vacíos", error);
+
+        KSoCompaService.Delay = 3000;
+        try
+        {
+            Assert.Equal(1, Login(Connect(), "secreto", out user, out error));
+        }
+        finally
+        {
+            KSoCompaService.Delay = 0;
+        }
     }
 
     [Fact]
