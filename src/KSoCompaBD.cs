@@ -129,21 +129,16 @@ namespace KSoCompaBD
             {
                 //for communication errors
                 InicializaServer();
-                // The ApplyUpdates request is sent again only once, after the reconnect. If the
-                // first attempt had already reached the server before the connection failed, the
-                // same delta can be applied twice. An exception thrown by the retry leaves this
-                // method without being wrapped.
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null) return DBNull.Value;
-                return result;
+                // The ApplyUpdates request is not sent again after the reconnect: it may have
+                // reached the server before the connection failed, and the same delta would be
+                // applied twice. The caller is told, as after a timeout.
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null) return DBNull.Value;
-                return result;
+                throw new COMException(tex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -662,6 +657,9 @@ namespace KSoCompaBD
             {
                 //for communication errors                  
                 InicializaServer();
+                // Only a SELECT is sent again: any other instruction may have run on the server
+                // before the connection failed.
+                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(ex.GetType().FullName + "  " + Message);
                 object[] para_result;
                 int para_int = com.EjecutarSQL(para, out para_result, out pStError);
                 pDataOUT = para_result;
@@ -672,6 +670,7 @@ namespace KSoCompaBD
             {
                 //when the operation timeout expires
                 InicializaServer();
+                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(tex.GetType().FullName + "  " + Message);
                 object[] para_result;
                 int para_int = com.EjecutarSQL(para, out para_result, out pStError);
                 pDataOUT = para_result;

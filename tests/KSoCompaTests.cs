@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
 using KSoCompaBD;
 using KSoCompaWCF;
 using Xunit;
@@ -92,6 +94,14 @@ public class KSoCompaTests : IClassFixture<ServerFixture>
         Assert.Equal("", parameters);
         Assert.Equal("2;Analista", appServer.AS_RowRequest("CARGOS", 1, 0, ref ownerData));
         Assert.Contains("CARGOS", ((string)appServer.AS_GetProviderNames()).Split('\n'));
+
+        // The server applies this delta only after the call has timed out and logged in again.
+        KSoCompaService.Delay = 3000;
+        Task.Delay(1000).ContinueWith(t => KSoCompaService.Delay = 0);
+        COMException lost = Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("CARGOS", "3;Auxiliar", 0, out errorCount, ref ownerData));
+        Assert.Equal(typeof(TimeoutException).FullName + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", lost.Message);
+        Thread.Sleep(2000);
+        Assert.Equal("1;Jefe\n2;Analista\n3;Auxiliar", appServer.AS_GetRecords("CARGOS", -1, out recsOut, 0, null, ref parameters, ref ownerData));
     }
 
     [Fact]
@@ -145,21 +155,22 @@ public class KSoCompaTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void After_a_server_restart_the_reconnecting_calls_log_in_again_and_retry()
+    public void After_a_server_restart_the_reconnecting_calls_log_in_again_and_retry_a_read()
     {
-        KSoCompa records = LoggedIn(), updates = LoggedIn(), sql = LoggedIn();
+        KSoCompa records = LoggedIn(), execute = LoggedIn(), sql = LoggedIn();
         server.Restart();
 
-        int count, recsOut;
+        int count;
         object ownerData = "", parameters = "";
         records.AS_GetRecords("PUESTOS", -1, out count, 0, "", ref parameters, ref ownerData);
-        Assert.Equal(DBNull.Value, updates.AS_ApplyUpdates("PUESTOS", "3;Auxiliar", 0, out count, ref ownerData));
-        Assert.Equal(0, count);
         object output;
         string error;
-        Assert.Equal(0, sql.EjecutarSQL(new object[] { "SELECT" }, out output, out error));
-        Assert.Equal(new object[] { "SELECT", "ADMIN", "1" }, (object[])output);
-        Assert.EndsWith("3;Auxiliar", (string)records.AS_GetRecords("PUESTOS", -1, out recsOut, 0, "", ref parameters, ref ownerData));
+        Assert.Equal(0, sql.EjecutarSQL(new object[] { -1, "SELECT", "SELECT 1" }, out output, out error));
+        Assert.Equal(new object[] { -1, "SELECT", "SELECT 1", "ADMIN", "1" }, (object[])output);
+
+        object[] update = { -1, "EXECUTE", "UPDATE PUESTOS SET SUELDO = 0" };
+        Assert.Throws<COMException>(() => execute.EjecutarSQL(update, out output, out error));
+        Assert.Equal(0, execute.EjecutarSQL(update, out output, out error));
     }
 
     [Fact]
