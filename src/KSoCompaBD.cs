@@ -96,9 +96,10 @@ namespace KSoCompaBD
             g_valueA = valueA;
             g_valueB = valueB;
             // Every call to Set_Appserver replaces the channel with a new one built from these two
-            // values, and the earlier channel is not closed here. Because the values are kept in
+            // values, and the earlier channel is aborted here. Because the values are kept in
             // g_valueA and g_valueB, InicializaServer can rebuild the same endpoint after a
             // communication failure.
+            if (com != null) ((ICommunicationObject)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKSoCompaWCF>(valueA, valueB).Channel;
             ((ICommunicationObject)com).Faulted += OnChannelFaulted;
         }
