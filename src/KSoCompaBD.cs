@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using System.Security.Permissions;
 using System.Runtime.InteropServices;
 using KactusDiscovery;
 
@@ -185,7 +184,7 @@ namespace KSoCompaBD
                 //for faults
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 //for communication errors
                 InicializaServer();
@@ -193,7 +192,7 @@ namespace KSoCompaBD
                 Params = "";
                 return result;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 //when the operation timeout expires
                 InicializaServer();
@@ -231,7 +230,7 @@ namespace KSoCompaBD
                 //for faults
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 //for communication errors
                 InicializaServer();
@@ -261,7 +260,7 @@ namespace KSoCompaBD
                 //for faults
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 //for communication errors
                 InicializaServer();
@@ -289,7 +288,7 @@ namespace KSoCompaBD
                 //for faults
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 //for communication errors
                 InicializaServer();
@@ -317,7 +316,7 @@ namespace KSoCompaBD
                 //for faults
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 //for communication errors
                 InicializaServer();
@@ -692,13 +691,13 @@ namespace KSoCompaBD
             {
                 // A faulted WCF channel cannot be closed gracefully, because Close would throw. It
                 // has to be aborted instead.
-                if (((System.ServiceModel.IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
                 {
-                    ((System.ServiceModel.IClientChannel)com).Abort();
+                    ((IClientChannel)com).Abort();
                 }
                 else
                 {
-                    ((System.ServiceModel.IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
