@@ -543,9 +543,7 @@ namespace KSoCompaBD
             try
             {
                 object[] para = (object[])pDataIN;
-                int para_int = com.GenerarRMT(para);
-
-                return para_int;
+                return com.GenerarRMT(para);
             }
             catch (FaultException ex)
             {
