@@ -54,7 +54,7 @@ namespace KSoCompaBD
     public class KSoCompa : IKSoCompa, Midas.IAppServer, IDisposable
     {
         // PARA IDENTIFICAR EL TIMEOUT
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string TimeoutMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         #region Variables creadas.
             private ServiceReference.IKSoCompaWCF com;
@@ -132,13 +132,13 @@ namespace KSoCompaBD
                 // The ApplyUpdates request is not sent again after the reconnect: it may have
                 // reached the server before the connection failed, and the same delta would be
                 // applied twice. The caller is told, as after a timeout.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
                 InicializaServer();
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -241,7 +241,7 @@ namespace KSoCompaBD
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -269,7 +269,7 @@ namespace KSoCompaBD
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -297,7 +297,7 @@ namespace KSoCompaBD
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -325,7 +325,7 @@ namespace KSoCompaBD
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -354,7 +354,7 @@ namespace KSoCompaBD
             catch (TimeoutException tex)
             {
                 //when the operation timeout expires
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -442,11 +442,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -470,11 +470,11 @@ namespace KSoCompaBD
             {
                 // This method does not reconnect, so after a connection drop it keeps failing
                 // until a call that does reconnect, or Set_Appserver, replaces the channel.
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -496,11 +496,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -525,11 +525,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -552,11 +552,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -578,11 +578,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -609,11 +609,11 @@ namespace KSoCompaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
             }
             catch (Exception ex)
             {
@@ -657,7 +657,7 @@ namespace KSoCompaBD
                 InicializaServer();
                 // Only a SELECT is sent again: any other instruction may have run on the server
                 // before the connection failed.
-                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(ex.GetType().FullName + "  " + Message);
+                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(ex.GetType().FullName + "  " + TimeoutMessage);
                 object[] para_result;
                 int para_int = com.EjecutarSQL(para, out para_result, out pStError);
                 pDataOUT = para_result;
@@ -668,7 +668,7 @@ namespace KSoCompaBD
             {
                 //when the operation timeout expires
                 InicializaServer();
-                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(tex.GetType().FullName + "  " + Message);
+                if (!(para.Length > 1 && "SELECT".Equals(para[1]))) throw new COMException(tex.GetType().FullName + "  " + TimeoutMessage);
                 object[] para_result;
                 int para_int = com.EjecutarSQL(para, out para_result, out pStError);
                 pDataOUT = para_result;
